@@ -33,8 +33,8 @@ namespace KactusServer
                 string[] par = args[i].Split(new[] { '=' }, 2);
                 usuarios[par[0]] = par.Length > 1 ? par[1] : "";
             }
-            Abrir(int.Parse(args[0]), usuarios);
-            Console.WriteLine("Servidor Kactus escuchando en net.tcp://localhost:" + args[0] + "/" + typeof(IKNmSapplWCF).Name);
+            ServiceHost host = Abrir(int.Parse(args[0]), usuarios);
+            Console.WriteLine("Servidor Kactus escuchando en " + host.Description.Endpoints[0].Address);
             Thread.Sleep(Timeout.Infinite);
         }
     }

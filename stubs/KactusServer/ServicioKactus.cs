@@ -41,6 +41,14 @@ namespace KactusServer
             }
         }
 
+        int Devolver(string operacion, object[] pDataIN, out object[] pDataOUT, out string pStError)
+        {
+            Registrar(operacion, pDataIN);
+            pDataOUT = pDataIN;
+            pStError = "";
+            return pDataIN.Length;
+        }
+
         public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
         {
             Registrar("AS_ApplyUpdates", ProviderName, Delta, MaxErrors, OwnerData);
@@ -155,26 +163,17 @@ namespace KactusServer
 
         public int EjecutarSQL(object[] pDataIN, out object[] pDataOUT, out string pStError)
         {
-            Registrar("EjecutarSQL", pDataIN);
-            pDataOUT = pDataIN;
-            pStError = "";
-            return pDataIN.Length;
+            return Devolver("EjecutarSQL", pDataIN, out pDataOUT, out pStError);
         }
 
         public int Procesar(object[] pDataIn, out object[] pDataOut, out string pStError)
         {
-            Registrar("Procesar", pDataIn);
-            pDataOut = pDataIn;
-            pStError = "";
-            return pDataIn.Length;
+            return Devolver("Procesar", pDataIn, out pDataOut, out pStError);
         }
 
         public int Progreso(object[] pDataIn, out object[] pDataOut, out string pStError)
         {
-            Registrar("Progreso", pDataIn);
-            pDataOut = pDataIn;
-            pStError = "";
-            return pDataIn.Length;
+            return Devolver("Progreso", pDataIn, out pDataOut, out pStError);
         }
     }
 }
