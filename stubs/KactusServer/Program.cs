@@ -14,7 +14,7 @@ namespace KactusServer
         {
             ServicioKactus.Usuarios = usuarios;
             ServiceHost host = new ServiceHost(typeof(ServicioKactus));
-            host.AddServiceEndpoint(typeof(IKNmSapplWCF), new NetTcpBinding(SecurityMode.None),
+            host.AddServiceEndpoint(typeof(IKNmSapplWCF), new NetTcpBinding(SecurityMode.Transport),
                 "net.tcp://localhost:" + puerto + "/" + typeof(IKNmSapplWCF).Name);
             host.Open();
             return host;

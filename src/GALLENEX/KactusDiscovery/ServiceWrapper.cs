@@ -8,7 +8,7 @@ namespace KactusDiscovery
 
         public ServiceWrapper(string server, string port)
         {
-            NetTcpBinding binding = new NetTcpBinding(SecurityMode.None);
+            NetTcpBinding binding = new NetTcpBinding(SecurityMode.Transport);
             EndpointAddress address = new EndpointAddress("net.tcp://" + server + ":" + port + "/" + typeof(T).Name);
             Channel = new ChannelFactory<T>(binding, address).CreateChannel();
         }
