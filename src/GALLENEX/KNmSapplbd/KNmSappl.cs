@@ -14,7 +14,7 @@ namespace KNmSapplBD
     {
         IKNmSapplWCF com;
         object g_data_in, g_data_out;
-        string g_Txterror, g_valueA, g_valueB;
+        string g_Txterror, g_servidor, g_puerto;
         string Message = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
 
         public KNmSappl()
@@ -22,17 +22,17 @@ namespace KNmSapplBD
         }
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_servidor, g_puerto);
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
             {
                 throw new COMException(g_Txterror);
             }
         }
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string servidor, string puerto)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
-            com = new ServiceWrapper<IKNmSapplWCF>(valueA, valueB).Channel;
+            g_servidor = servidor;
+            g_puerto = puerto;
+            com = new ServiceWrapper<IKNmSapplWCF>(servidor, puerto).Channel;
         }
         public object AS_ApplyUpdates(String ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
         {
