@@ -128,7 +128,7 @@ namespace KNmSapplBD
         public object AS_DataRequest(String ProviderName, object Data)
         {
             object[] dataOwner;
-            if ((!(Data is DBNull)))
+            if (!(Data is DBNull))
             {
                 dataOwner = (object[])Data;
             }
@@ -326,8 +326,7 @@ namespace KNmSapplBD
         {
             try
             {
-                DateTime retorno = com.BuscarFechaServidor();
-                return retorno;
+                return com.BuscarFechaServidor();
             }
             catch (FaultException exc)
             {
@@ -400,8 +399,7 @@ namespace KNmSapplBD
             try
             {
                 object[] dataIN = (object[])pDataIN;
-                int retorno = com.GenerarRMT(dataIN);
-                return retorno;
+                return com.GenerarRMT(dataIN);
             }
             catch (FaultException exc)
             {
